@@ -187,16 +187,16 @@ namespace KNmLividBD
         /// </summary>
         public object AS_DataRequest(string ProviderName, object Data)
         {
-            object[] auxdata;
-            if (!(Data is DBNull))
-                auxdata = (object[])Data;
-            else
-            {
-                auxdata = new object[1];
-                auxdata[0] = "";
-            }
+            object[] auxdata = null;
             try
             {
+                if (!(Data is DBNull))
+                    auxdata = (object[])Data;
+                else
+                {
+                    auxdata = new object[1];
+                    auxdata[0] = "";
+                }
                 return com.AS_DataRequest(ProviderName, auxdata); 
             }
             catch (FaultException e)
