@@ -21,8 +21,7 @@ namespace AppServer
         static void Main(string[] args)
         {
             int port = args.Length > 0 ? int.Parse(args[0]) : 8090;
-            Open(port);
-            Console.WriteLine("Listening on net.tcp://localhost:" + port + "/KNmLividWCF");
+            Console.WriteLine("Listening on " + Open(port).Description.Endpoints[0].Address);
             Thread.Sleep(Timeout.Infinite);
         }
     }
