@@ -77,7 +77,9 @@ namespace KNmLividBD
 
         /// <summary>
         /// Returns DBNull.Value instead of null so the COM caller always receives a variant. On a
-        /// connection failure or timeout it reconnects, logs in again and retries once.
+        /// connection failure it reconnects, logs in again and retries once. On a timeout it
+        /// reconnects and logs in again but does not resend, since the server may already have
+        /// applied the delta; the timeout is reported with Message.
         /// </summary>
         public object AS_ApplyUpdates(string ProviderName, object Delta, int MaxErrors, out int ErrorCount, ref object OwnerData)
         {
@@ -104,14 +106,12 @@ namespace KNmLividBD
 
                 return o == null ? DBNull.Value : o;
             }
-            catch (TimeoutException)
+            catch (TimeoutException e)
             {
                 // TimeoutException does not derive from CommunicationException, so it needs its
                 // own reconnect branch.
                 InicializaServer();
-                object o = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-
-                return o == null ? DBNull.Value : o;
+                throw new COMException(e.GetType().FullName + Message);
             }
             catch (Exception e)
             {
@@ -537,7 +537,8 @@ namespace KNmLividBD
 
         /// <summary>
         /// Retries once after reconnecting, as AS_ApplyUpdates does. A failure during the retry is
-        /// not wrapped in a COMException.
+        /// not wrapped in a COMException. A timeout, after which the server may already have run
+        /// the statement, reconnects but is reported with Message and not retried.
         /// </summary>
         public int EjecutarSQL(object pDataIN, out object pDataOUT, out string pStError)
         {
@@ -563,15 +564,10 @@ namespace KNmLividBD
                 pDataOUT = dataOUT; 
                 return intResponse;
             }
-            catch (TimeoutException)
+            catch (TimeoutException e)
             {
                 InicializaServer();
-
-                object[] dataIN = (object[])pDataIN;
-                object[] dataOUT;
-                int intResponse = com.EjecutarSQL(dataIN, out dataOUT, out pStError);
-                pDataOUT = dataOUT;
-                return intResponse;
+                throw new COMException(e.GetType().FullName + "  " + Message);
             }
             catch (Exception e)
             {

@@ -134,10 +134,22 @@ namespace KNmLividBD.Tests
         {
             Login("secret");
             RestartServer();
-            Assert.Equal(0, livid.EjecutarSQL(new object[] { "SELECT 1" }, out dataOut, out error));
-            Assert.Equal(new object[] { "SELECT 1", 0 }, dataOut);
+            object parameters = DBNull.Value;
+            Assert.Equal("", livid.AS_GetRecords("Retried", -1, out count, 0, "", ref parameters, ref owner));
             livid.Generic(new object[0], out dataOut);
             Assert.Equal(new object[] { "ana", "" }, dataOut);
+        }
+
+        [Fact]
+        public void TimedOutUpdateOrSqlIsReportedNotSentAgain()
+        {
+            // Under Mono the first call after a server restart ends in a TimeoutException.
+            Login("secret");
+            RestartServer();
+            Assert.Contains("TimeoutException", Assert.Throws<COMException>(() => Apply("Sent", "once")).Message);
+            RestartServer();
+            Assert.Contains("TimeoutException", Assert.Throws<COMException>(() => livid.EjecutarSQL(new object[] { "SELECT 1" }, out dataOut, out error)).Message);
+            Assert.Equal(0, livid.EjecutarSQL(new object[] { "SELECT 1" }, out dataOut, out error));
         }
 
         [Fact]
