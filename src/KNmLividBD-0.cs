@@ -63,12 +63,15 @@ namespace KNmLividBD
  
         /// <summary>
         /// Keeps both values so InicializaServer can create the same channel again after a
-        /// connection failure.
+        /// connection failure. A channel left from an earlier call is aborted, since it may be
+        /// faulted.
         /// </summary>
         public void Set_Appserver(string valueA,string valueB)
         {
             g_valueA = valueA;
             g_valueB = valueB;
+            if (com != null)
+                ((IClientChannel)com).Abort();
             com=new KactusDiscovery.ServiceWrapper<IAppServerContract>(valueA, valueB).Channel; 
         }
         private void OnChannelFaulted(object sender, EventArgs e)
