@@ -15,7 +15,7 @@ namespace KNmLividBD
     [ComVisible(true)] 
     public interface IKNmLivid 
     { 
-        void Set_Appserver(string valueA, string valueB);
+        void Set_Appserver(string hostAndPort, string serviceName);
         int ProgramLogin(object p_data_in, out object p_data_out , out string p_txtError);
         int Generic(object pDataIN, out object pDataOUT);
         DateTime BuscarFechaServidor();
@@ -41,8 +41,8 @@ namespace KNmLividBD
         private object g_data_in;
         private object g_data_out;
         private string g_Txterror;
-        private string g_valueA;
-        private string g_valueB;
+        private string g_hostAndPort;
+        private string g_serviceName;
         
         public KNmLivid()
 		{
@@ -54,7 +54,7 @@ namespace KNmLividBD
         /// </summary>
         private void InicializaServer()
         {
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_hostAndPort, g_serviceName);
             // g_data_in must already hold the data from an earlier ProgramLogin call; the login
             // result overwrites g_data_out and g_Txterror.
             if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1)
@@ -66,13 +66,13 @@ namespace KNmLividBD
         /// connection failure. A channel left from an earlier call is aborted, since it may be
         /// faulted.
         /// </summary>
-        public void Set_Appserver(string valueA,string valueB)
+        public void Set_Appserver(string hostAndPort,string serviceName)
         {
-            g_valueA = valueA;
-            g_valueB = valueB;
+            g_hostAndPort = hostAndPort;
+            g_serviceName = serviceName;
             if (com != null)
                 ((IClientChannel)com).Abort();
-            com=new KactusDiscovery.ServiceWrapper<IAppServerContract>(valueA, valueB).Channel; 
+            com=new KactusDiscovery.ServiceWrapper<IAppServerContract>(hostAndPort, serviceName).Channel; 
         }
         private void OnChannelFaulted(object sender, EventArgs e)
         {
