@@ -137,9 +137,7 @@ namespace KNmLividBD
 
             object[] auxparams;
 
-            // After the DBNull replacement above, Params can no longer be DBNull, so the second
-            // test here never fails.
-            if (Params is object[] && ! (Params is DBNull))
+            if (Params is object[])
                 auxparams = (object[])Params;
             else
             {
