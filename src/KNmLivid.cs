@@ -333,9 +333,8 @@ namespace KNmLividBD
             try
             {
                 g_data_in = p_data_in;
-                object[] dataIN = (object[])p_data_in; 
                 object[] dataOUT; 
-                int intResponse = com.ProgramLogin(dataIN, out dataOUT, out p_txtError); 
+                int intResponse = com.ProgramLogin((object[])p_data_in, out dataOUT, out p_txtError); 
                 p_data_out = dataOUT; 
                 return intResponse;
             } 
@@ -459,12 +458,11 @@ namespace KNmLividBD
         {
             try
             {
-                // This cast, like the others to object[], throws when the caller passes a single
-                // value or DBNull. The error then reaches the caller through the general Exception
-                // handler.
-                object[] auxparams = (object[])pArrPrograma; 
+                // The cast of pArrPrograma, like the others to object[], throws when the caller
+                // passes a single value or DBNull. The error then reaches the caller through the
+                // general Exception handler.
                 object[] odata; 
-                com.BuscarPathProgramaArreglo(auxparams, pStParams, pStTipUsua, pStCodUsua, out odata); 
+                com.BuscarPathProgramaArreglo((object[])pArrPrograma, pStParams, pStTipUsua, pStCodUsua, out odata); 
                 pDataOUT = odata;
             } 
             catch (FaultException e)
@@ -489,9 +487,7 @@ namespace KNmLividBD
         {
             try
             {
-                object[] auxArr = (object[])pDataIN; 
-                int iResp = com.GenerarRMT(auxArr); 
-                return iResp;
+                return com.GenerarRMT((object[])pDataIN); 
             } 
             catch (FaultException e)
             {
@@ -515,8 +511,7 @@ namespace KNmLividBD
         {
             try
             {
-                object[] pArrParams = (object[])pDataIN; 
-                com.AsignaEmpresa(pArrParams); 
+                com.AsignaEmpresa((object[])pDataIN); 
             }
             catch (FaultException e)
             {
@@ -545,9 +540,8 @@ namespace KNmLividBD
         {
             try
             {
-                object[] dataIN = (object[])pDataIN; 
                 object[] dataOUT; 
-                int intResponse = com.EjecutarSQL(dataIN, out dataOUT, out pStError); 
+                int intResponse = com.EjecutarSQL((object[])pDataIN, out dataOUT, out pStError); 
                 pDataOUT = dataOUT; 
                 return intResponse;
             } 
@@ -559,9 +553,8 @@ namespace KNmLividBD
             {
                 InicializaServer();
                 
-                object[] dataIN = (object[])pDataIN; 
                 object[] dataOUT; 
-                int intResponse = com.EjecutarSQL(dataIN, out dataOUT, out pStError); 
+                int intResponse = com.EjecutarSQL((object[])pDataIN, out dataOUT, out pStError); 
                 pDataOUT = dataOUT; 
                 return intResponse;
             }
